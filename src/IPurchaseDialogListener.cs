@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IPurchaseDialogListener {
+	void ConfirmPurchase();
+	void CancelPurchase();
+}

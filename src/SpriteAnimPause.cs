@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class SpriteAnimPause : MonoBehaviour
+{
+    private PackedSprite sprite;
+
+    private void Start()
+    {
+        this.sprite = base.GetComponent<PackedSprite>();
+    }
+
+    private void Update()
+    {
+        if (Time.timeScale == 0f)
+        {
+            this.sprite.PauseAnim();
+        }
+        else
+        {
+            this.sprite.UnpauseAnim();
+        }
+    }
+}
