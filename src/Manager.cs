@@ -9,7 +9,7 @@ using System.IO;
 public interface IMemento { }
 
 [Serializable]
-public class Block : IMemento
+public partial class Block : IMemento
 {
     public Block(string name, float topY)
     {

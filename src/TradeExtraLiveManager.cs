@@ -1,11 +1,4 @@
 using UnityEngine;
-using P31.RestApi.Proxies;
-using P31.RestApi.Api;
-using P31.RestApi.Api.SFObject;
-using P31.RestApi;
-using P31.RestKit;
-using P31.RestApi.Auth;
-using P31.RestApi.Api.Rest;
 
 public class TradeExtraLiveManager : MonoBehaviour, IPurchaseDialogListener, ISubStoreScreen
 {

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts a scene of the example as the program does and types commands into it.</summary>
+public static class Driver
+{
+	static Driver() { Scenes.Register(); }
+
+	/// <summary>Empties the engine and starts with these saved preferences, in a file of the tests' own.</summary>
+	public static void Fresh(params (PlayerPrefsKeys key, int value)[] prefs)
+	{
+		Host.Reset();
+		Host.PrefsFile = Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Guid.NewGuid().ToString("N"));
+		foreach (var p in prefs)
+			PlayerPrefs.SetInt(p.key.ToString(), p.value);
+	}
+
+	public static string Start(string scene, string commands = "", params (PlayerPrefsKeys key, int value)[] prefs)
+	{
+		Fresh(prefs);
+		return Capture(() => Host.Load(scene)) + Type(commands);
+	}
+
+	/// <summary>Runs the commands, one a line, and gives what the program printed.</summary>
+	public static string Type(string commands)
+	{
+		return Capture(() => {
+			foreach (var line in commands.Split('\n'))
+				if (!Commands.Execute(line))
+					break;
+		});
+	}
+
+	static string Capture(Action action)
+	{
+		var output = new StringWriter();
+		var old = Console.Out;
+		Console.SetOut(output);
+		try {
+			action();
+		}
+		finally {
+			Console.SetOut(old);
+		}
+		return output.ToString();
+	}
+
+	public static int Pref(PlayerPrefsKeys key) { return PlayerPrefs.GetInt(key.ToString()); }
+
+	public static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+}
