@@ -89,7 +89,7 @@ public static class Commands
 				continue;
 			var anim = sprite == null ? null : sprite.GetCurAnim();
 			Console.WriteLine(go.name + " " + go.transform.position
-				+ (anim != null ? " anim " + anim.name : "")
+				+ (anim != null ? " anim " + anim.name + ":" + anim.GetCurPosition() : "")
 				+ (toggle != null ? " state " + toggle.StateNum : "")
 				+ (list != null ? " scrolled " + list.ScrollPosition.ToString("0.000") : "")
 				+ (label != null ? " \"" + label.Text + "\"" : "")

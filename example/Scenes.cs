@@ -26,6 +26,8 @@ public static partial class Scenes
 			Button("MoreGames", credits, "MoreGames", 120, -220);
 		});
 		RegisterMenu();
+		RegisterStore();
+		RegisterGame();
 	}
 
 	static GameObject Obj(string name, float x = 0, float y = 0, GameObject parent = null, string tag = null)
@@ -77,10 +79,5 @@ public static partial class Scenes
 	static AudioSource Sound(GameObject go, float length = 0.3f)
 	{
 		return go.Add<AudioSource>(a => a.clip = length > 0 ? Clip(go.name, length) : null);
-	}
-
-	static void RegisterMenu()
-	{
-		Host.Register("menu", () => Camera());
 	}
 }

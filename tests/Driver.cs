@@ -26,6 +26,16 @@ public static class Driver
 		return Capture(() => Host.Load(scene)) + Type(commands);
 	}
 
+	/// <summary>Starts the program again on the same saved preferences.</summary>
+	public static string Restart(string scene, string commands = "")
+	{
+		Host.Reset();
+		Host.PrefsFile = Host.PrefsFile;
+		return Capture(() => Host.Load(scene)) + Type(commands);
+	}
+
+	public static int Count<T>() where T : Component { return Resources.FindObjectsOfTypeAll(typeof(T)).Length; }
+
 	/// <summary>Runs the commands, one a line, and gives what the program printed.</summary>
 	public static string Type(string commands)
 	{

@@ -100,13 +100,15 @@ public class SpriteBase : SpriteRoot
 
 	public void SetCurFrame(int frame)
 	{
+		if (current == null)
+			PlayAnim(0);
 		if (current != null)
 			current.position = frame;
 	}
 
 	void Update()
 	{
-		if (current == null || paused || completed)
+		if (current == null || paused || completed || current.fps <= 0)
 			return;
 		elapsed += Time.deltaTime;
 		int frame = (int)(elapsed * current.fps);

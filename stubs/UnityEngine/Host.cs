@@ -44,9 +44,8 @@ namespace UnityEngine
 		/// <summary>Empties the scene, kept objects too, and starts time again.</summary>
 		public static void Reset()
 		{
-			foreach (var go in objects)
-				go.destroyed = true;
-			objects.Clear();
+			foreach (var go in objects.ToList())
+				Remove(go);
 			touching.Clear();
 			doomed.Clear();
 			pendingLevel = pressedLabel = null;
