@@ -44,11 +44,6 @@ public static partial class Scenes
 		});
 	}
 
-	static void RegisterGame()
-	{
-		Host.Register("game", () => Camera());
-	}
-
 	static void AdCaller() { Obj("RevMob", tag: "RevMob").Add<CallRevMob>(); }
 
 	static void Music()

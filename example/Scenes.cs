@@ -28,6 +28,7 @@ public static partial class Scenes
 		RegisterMenu();
 		RegisterStore();
 		RegisterGame();
+		RegisterLevels();
 	}
 
 	static GameObject Obj(string name, float x = 0, float y = 0, GameObject parent = null, string tag = null)

@@ -98,7 +98,7 @@ public class MovableEntity : MonoBehaviour
         }
         else
         {
-            return Vector3.zero;
+            return transform.position;
         }
     }
 

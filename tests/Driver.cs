@@ -60,6 +60,36 @@ public static class Driver
 		return output.ToString();
 	}
 
+	/// <summary>Runs frames until the condition holds; false when it did not within the frames.</summary>
+	public static bool Until(Func<bool> condition, int frames = 600)
+	{
+		for (int i = 0; i < frames; i++) {
+			if (condition())
+				return true;
+			Type("wait 1");
+		}
+		return condition();
+	}
+
+	/// <summary>Takes the laid-out elements away and drops those to come, leaving the goat and the ground.</summary>
+	public static void Clear()
+	{
+		Manager.LevelLoader.SetIgnoreHeight(100000, 0, false);
+		foreach (GameObject go in UnityEngine.Object.FindSceneObjectsOfType(typeof(GameObject)))
+			if (go.GetComponent<OutOfBoundsDestroyable>() != null && go.tag != "Ground")
+				go.SetActive(false);
+	}
+
+	/// <summary>Lays an element out in the running game as LevelLoader does, relative to the goat.</summary>
+	public static GameObject Place(string name, float dx, float dy)
+	{
+		var go = Manager.LevelLoader.Create(name);
+		go.SetActive(true);
+		go.transform.position = new Vector3(Manager.Goat.transform.position.x + dx, Manager.Goat.Y + dy, 0);
+		go.SendMessage("Reset", SendMessageOptions.DontRequireReceiver);
+		return go;
+	}
+
 	public static int Pref(PlayerPrefsKeys key) { return PlayerPrefs.GetInt(key.ToString()); }
 
 	public static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }

@@ -37,11 +37,13 @@ public class MenuTests
 		Driver.Start("menu", "wait 10\npress PlayButton");
 		Assert.NotNull(GameObject.Find("GUI"));
 		Assert.Null(GameObject.Find("Loading(Clone)"));
-		Driver.Type("wait 20\npress PlayButton");
+		Driver.Type("wait 20");
+		Driver.Find<UIButton>("PlayButton").Press();
 		Assert.True(Driver.Find<AudioSource>("PlaySound").isPlaying);
+		Assert.NotNull(GameObject.Find("Loading(Clone)"));
+		Driver.Type("wait 2");
 		Assert.Null(GameObject.Find("GUI"));
 		Assert.Null(GameObject.Find("BG_Music"));
-		Assert.NotNull(GameObject.Find("Loading(Clone)"));
 	}
 
 	[Fact]
