@@ -12,6 +12,11 @@ public static class Commands
 	{
 		var words = line.Trim().Split(new[] { ' ' }, 2);
 		string rest = words.Length > 1 ? words[1] : "";
+		var target = GameObject.Find(rest.Split(' ')[0]);
+		if ((words[0] == "type" || words[0] == "send") && target == null) {
+			Console.WriteLine("no object " + rest.Split(' ')[0]);
+			return true;
+		}
 		switch (words[0]) {
 		case "wait":
 			for (int i = int.Parse(rest); i > 0 && !Host.QuitRequested; i--)
@@ -31,11 +36,11 @@ public static class Commands
 			break;
 		case "type":
 			var typed = rest.Split(new[] { ' ' }, 2);
-			GameObject.Find(typed[0]).GetComponent<UITextField>().Text = typed.Length > 1 ? typed[1] : "";
+			target.GetComponent<UITextField>().Text = typed.Length > 1 ? typed[1] : "";
 			break;
 		case "send":
 			var parts = rest.Split(new[] { ' ' }, 3);
-			GameObject.Find(parts[0]).SendMessage(parts[1], parts.Length > 2 ? parts[2] : null);
+			target.SendMessage(parts[1], parts.Length > 2 ? parts[2] : null);
 			break;
 		case "pause":
 			Host.Broadcast("OnApplicationPause", true);

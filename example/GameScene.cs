@@ -94,7 +94,7 @@ public static partial class Scenes
 		Label("TextGoHighTutorial", 0, 0, tutorial, "Go high!");
 		Obj("Tutorial_Tilt_device", 0, 0, hud).Add<TutorialController>(t => t.scoreLimit = 200)
 			.gameObject.Add<PackedSprite>(s => s.width = s.height = 40);
-		Dialog(Obj("DialogCamera", 0, 0, hud));
+		Dialog(Obj("DialogCamera", 0, 0, hud)).Dialog = PurchaseDialog.DialogTypeEnum.YESNO;
 	}
 
 	static void Backgrounds()

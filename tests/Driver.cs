@@ -14,6 +14,7 @@ public static class Driver
 	/// <summary>Empties the engine and starts with these saved preferences, in a file of the tests' own.</summary>
 	public static void Fresh(params (PlayerPrefsKeys key, int value)[] prefs)
 	{
+		Printed = "";
 		Host.Reset();
 		Host.PrefsFile = Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Guid.NewGuid().ToString("N"));
 		foreach (var p in prefs)
@@ -46,6 +47,9 @@ public static class Driver
 		});
 	}
 
+	/// <summary>All that the program printed since the start.</summary>
+	public static string Printed { get; private set; }
+
 	static string Capture(Action action)
 	{
 		var output = new StringWriter();
@@ -57,6 +61,7 @@ public static class Driver
 		finally {
 			Console.SetOut(old);
 		}
+		Printed += output.ToString();
 		return output.ToString();
 	}
 
