@@ -83,7 +83,8 @@ public static class Commands
 	/// <summary>One line per active object that shows something, with its label text.</summary>
 	public static void Show()
 	{
-		Console.WriteLine("-- " + Application.loadedLevelName + ", frame " + Host.Frame);
+		var camera = Camera.mainCamera;
+		Console.WriteLine("-- " + Application.loadedLevelName + ", frame " + Host.Frame + (camera != null ? ", camera " + camera.transform.position : ""));
 		foreach (GameObject go in UnityEngine.Object.FindSceneObjectsOfType(typeof(GameObject))) {
 			var sprite = go.GetComponent<SpriteBase>();
 			var label = go.GetComponent<SpriteText>();

@@ -36,14 +36,6 @@ public static partial class Scenes
 		});
 	}
 
-	static void RegisterStore()
-	{
-		Host.Register("store", () => {
-			Camera();
-			Music();
-		});
-	}
-
 	static void AdCaller() { Obj("RevMob", tag: "RevMob").Add<CallRevMob>(); }
 
 	static void Music()

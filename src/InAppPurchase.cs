@@ -113,6 +113,7 @@ public class InAppPurchase : MonoBehaviour
 		IAP.init(key);
 		Debug.Log("Started IAP");
 		cashMachineSound = GameObject.Find("CashMachineSound");
+		slider = GameObject.Find("Slider").GetComponent<Slider>();
 		string[] skus = {"coins_10k", "coins_25k", "coins_50k","coins_100k"};
 		string[] magazineSkus = {"com.miravan.GogogoatFreeWorld.coins_10k", "com.miravan.GogogoatFreeWorld.coins_25k", "com.miravan.GogogoatFreeWorld.coins_50k","com.miravan.GogogoatFreeWorld.coins_100k"};
 		IAP.requestProductData(magazineSkus, skus, productList =>
