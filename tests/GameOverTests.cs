@@ -52,6 +52,8 @@ public class GameOverTests
 		Assert.Equal(1, Driver.Pref(DiedTimes));
 		Assert.Equal(1, Driver.Pref(SessionDiedTimes));
 		Assert.DoesNotContain("Congratulations", Driver.Printed);
+		Driver.Type("wait 1");
+		Assert.Contains("ad: fullscreen", Driver.Printed);
 	}
 
 	[Fact]

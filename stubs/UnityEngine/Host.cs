@@ -63,6 +63,7 @@ namespace UnityEngine
 			foreach (var go in objects.Where(o => !Root(o).keep).ToList())
 				Remove(go);
 			Application.loadedLevelName = scene;
+			Console.WriteLine("-- scene " + scene);
 			building = true;
 			try {
 				scenes[scene]();
