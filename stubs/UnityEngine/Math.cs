@@ -134,7 +134,5 @@ namespace UnityEngine
 
 		/// <summary>An int between min and max, max excluded.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : rnd.Next(min, max); }
-
-		public static float Range(float min, float max) { return min + (float)rnd.NextDouble() * (max - min); }
 	}
 }

@@ -80,7 +80,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get; private set; }
-		public GameObject gameObject { get { return this; } }
 		public string tag { get; set; }
 		public bool activeSelf { get { return active; } }
 
@@ -159,8 +158,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
 	}
 
 	public class Behaviour : Component
@@ -211,8 +208,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children[index]; }
 
 		public int GetChildCount() { return children.Count; }
-
-		public int childCount { get { return children.Count; } }
 
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
