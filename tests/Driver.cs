@@ -16,6 +16,8 @@ public static class Driver
 	{
 		Printed = "";
 		Host.Reset();
+		if (Host.PrefsFile.Contains("tests-playerprefs-"))
+			File.Delete(Host.PrefsFile);
 		Host.PrefsFile = Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Guid.NewGuid().ToString("N"));
 		foreach (var p in prefs)
 			PlayerPrefs.SetInt(p.key.ToString(), p.value);
