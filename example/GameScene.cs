@@ -16,7 +16,7 @@ public static partial class Scenes
 			var reading = Manager.BackThread;
 			if (reading != null)
 				reading.Join();
-			Obj("Main Camera", 0, 200, tag: "MainCamera").Add<Camera>().gameObject.Add<CameraFollowGoat>();
+			Camera(200).gameObject.Add<CameraFollowGoat>();
 			Obj("Manager").Add<Manager>();
 			var ground = Obj("Ground", tag: "Ground");
 			ground.Add<BoxCollider>(c => c.size = new Vector3(400, 20, 10));

@@ -50,9 +50,9 @@ public static partial class Scenes
 		return c;
 	}
 
-	static Camera Camera(string name = "Main Camera", float y = 0)
+	static Camera Camera(float y = 0)
 	{
-		return Obj(name, 0, y, tag: "MainCamera").Add<Camera>();
+		return Obj("Main Camera", 0, y, tag: "MainCamera").Add<Camera>();
 	}
 
 	static SpriteText Label(string name, float x, float y, GameObject parent, string text = "")

@@ -10,7 +10,7 @@ public static partial class Scenes
 	static void RegisterStore()
 	{
 		Host.Register("store", () => {
-			Obj("Main Camera", 0, 0, tag: "MainCamera").Add<Camera>().gameObject.Add<CameraStore>(c => c.speed = 5);
+			Camera().gameObject.Add<CameraStore>(c => c.speed = 5);
 			Obj("UICamera");
 			Obj("Store_CameraHelper");
 			Obj("SubStore_CameraHelper", 480, 0);

@@ -78,6 +78,14 @@ public static class Driver
 		return condition();
 	}
 
+	/// <summary>A new object of the scene, at a place.</summary>
+	public static GameObject New(string name, float x, float y)
+	{
+		var go = new GameObject(name);
+		go.transform.position = new Vector3(x, y, 0);
+		return go;
+	}
+
 	/// <summary>Takes the laid-out elements away and drops those to come, leaving the goat and the ground.</summary>
 	public static void Clear()
 	{

@@ -13,9 +13,7 @@ public class EffectsTests
 
 	static T Place<T>(string name, float x, float y) where T : Component
 	{
-		var go = new GameObject(name);
-		go.transform.position = new Vector3(x, y, 0);
-		return go.AddComponent<T>();
+		return Driver.New(name, x, y).AddComponent<T>();
 	}
 
 	static void Scene(System.Action build)

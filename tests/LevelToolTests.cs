@@ -6,25 +6,18 @@ using Xunit;
 
 public class LevelToolTests
 {
-	static GameObject Place(string name, float x, float y)
-	{
-		var go = new GameObject(name);
-		go.transform.position = new Vector3(x, y, 0);
-		return go;
-	}
-
 	[Fact]
 	public void CreateLevelWritesTheBlockSortedByHeightWithItsMovements()
 	{
 		string path = Path.Combine(Application.dataPath, "Resources", "SerializadedLevels", "99tool.bytes");
 		Host.Register("99tool", () => {
-			Place("Main Camera", 0, 0).tag = "MainCamera";
-			Place("Ground", 0, -200);
-			Place("CreateLevelButton", 0, 0).AddComponent<CreateLevelButton>();
-			Place("Goat", 0, -180);
-			Place("Coin", 0, -100);
-			Place("Platform_Solid", 10, -150);
-			var mover = Place("Vulture", 50, -50).AddComponent<MovableEntity>();
+			Driver.New("Main Camera", 0, 0).tag = "MainCamera";
+			Driver.New("Ground", 0, -200);
+			Driver.New("CreateLevelButton", 0, 0).AddComponent<CreateLevelButton>();
+			Driver.New("Goat", 0, -180);
+			Driver.New("Coin", 0, -100);
+			Driver.New("Platform_Solid", 10, -150);
+			var mover = Driver.New("Vulture", 50, -50).AddComponent<MovableEntity>();
 			mover.gameObject.AddComponent<PackedSprite>();
 			mover.sideType = SideType.Right;
 			mover.speed = 40;

@@ -27,7 +27,6 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; set; }
 		public static int Frame { get; private set; }
-		public static int Exceptions { get; private set; }
 
 		/// <summary>The file that PlayerPrefs reads and writes.</summary>
 		public static string PrefsFile
@@ -206,7 +205,6 @@ namespace UnityEngine
 				m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
 			}
 			catch (TargetInvocationException e) {
-				Exceptions++;
 				Console.Error.WriteLine(e.InnerException);
 			}
 			return true;
