@@ -227,6 +227,7 @@ public static partial class Scenes
 		Obj("Background", 0, 0, root).Add<PackedSprite>(s => { s.width = 320; s.height = 480; });
 		Button("RetryButton", gameOver, "Retry", -60, -150, root);
 		Button("MenuButton", gameOver, "Menu", 60, -150, root);
+		Button("MoreGames", gameOver, "MoreGames", 0, -200, root);
 		Obj("NameTextField", 0, 0, root).Add<UITextField>(t => { t.width = 200; t.height = 30; });
 		Label("ScoreLabel", 0, 80, root);
 		Label("HighScore", 0, 40, root);

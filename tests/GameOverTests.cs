@@ -54,6 +54,9 @@ public class GameOverTests
 		Assert.DoesNotContain("Congratulations", Driver.Printed);
 		Driver.Type("wait 1");
 		Assert.Contains("ad: fullscreen", Driver.Printed);
+		Assert.DoesNotContain("ad: link opened", Driver.Printed);
+		Driver.Type("press MoreGames");
+		Assert.Contains("ad: link opened", Driver.Printed);
 	}
 
 	[Fact]
