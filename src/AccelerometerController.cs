@@ -91,6 +91,8 @@ public class AccelerometerController : MonoBehaviour {
 			}
 			if (velocity >= maxMoveSpeed)
 				velocity = maxMoveSpeed;
+			else if (velocity <= -maxMoveSpeed)
+				velocity = -maxMoveSpeed;
 			lastDir = direction;
 			posX += deltaTime *  velocity;
 		}

@@ -1,6 +1,6 @@
 /*
  * Keeps one music object alive across scene loads and destroys any later duplicates, while an
- * object created in the game scene destroys itself and clears Instance.
+ * object created in the game scene destroys itself and the kept instance and clears Instance.
  */
 using UnityEngine;
 
@@ -13,6 +13,8 @@ public class BG_Music : MonoBehaviour {
 		// Clearing Instance lets the next object created outside the game scene become the kept
 		// instance.
 		if(Application.loadedLevelName == "game") {
+			if (Instance != null)
+				Destroy(Instance.gameObject);
 			Instance = null;
 			Destroy(gameObject);
 			return;

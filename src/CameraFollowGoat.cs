@@ -104,7 +104,7 @@ public class CameraFollowGoat : MonoBehaviour
 			backgroundCamera_03.SetActive(false);
 
 		if(backgroundCamera_04 != null)
-			backgroundCamera_04.SetActive(true);
+			backgroundCamera_04.SetActive(false);
 	}
 
 	private void Update() {
@@ -220,9 +220,8 @@ public class CameraFollowGoat : MonoBehaviour
 	{
 		goatFallingMode = false;
 		retryDone = false;
-		// Sets the target to the character's raw height; the next Refresh subtracts the banner
-		// offset again.
-		myY = goat.Y;
+		// Sets the target to the character's height less the banner offset, as Refresh does.
+		myY = goat.Y - Manager.BannerOffset;
 	}
 
 	public void GoatFalling(float retryY)

@@ -51,6 +51,7 @@ public class Goat : MonoBehaviour
     private bool playFxDie;
     private float precision = 100;
     private float dashSpeed = 300;
+    private float startGravity;
 
     public float Y
     {
@@ -76,6 +77,7 @@ public class Goat : MonoBehaviour
 	void Start ()
 	{
         Audio = audio;
+        startGravity = gravity;
         Screen.sleepTimeout = 0;
 		NextLockTargetDistance = float.MaxValue;
 		sprite = GetComponent<PackedSprite>();
@@ -379,6 +381,7 @@ public class Goat : MonoBehaviour
 	public void Revive(){
 		dead = false;
 		IsDead = false;
+		gravity = startGravity;
 		GetComponent<BoxCollider> ().isTrigger = false;
 		audio.clip = fx_revive;
 		audio.Play ();

@@ -428,7 +428,7 @@ public class LevelLoader : MonoBehaviour
                     me.doHorizontalFlip = mem.DoHorizontalFlip;
                     me.paceUp = mem.PaceUp;
                     me.paceDown = mem.PaceDown;
-                    base.gameObject.transform.position = new Vector3(mem.StartX, kvp.Key + mem.StartY, 0);
+                    go.transform.position = new Vector3(mem.StartX, kvp.Key + mem.StartY, 0);
                 }
                 go.SendMessage("Reset", SendMessageOptions.DontRequireReceiver);
             }

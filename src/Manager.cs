@@ -209,9 +209,6 @@ public class Manager : MonoBehaviour
                         try
                         {
                             int index = Int32.Parse(kvpEncoded.Key.Substring(0, 2));
-                            if (index > 1)
-                                CanInitialize = true;
-
                             Block block = (Block)formatter.
                                 Deserialize(ns);
                             Levels[index].Add(block);
@@ -223,6 +220,7 @@ public class Manager : MonoBehaviour
 
                         ns.Close();
                     }
+                    CanInitialize = true;
                 }
             }
 

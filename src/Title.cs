@@ -28,8 +28,8 @@ public class Title : MonoBehaviour, IPurchaseDialogListener
 	
 	void Start ()
 	{
+		adCaller = GameObject.Find ("RevMob").GetComponent<CallRevMob> ();
 		if (!Manager.NoAds) {
-			adCaller = GameObject.Find ("RevMob").GetComponent<CallRevMob> ();
 			revmob = adCaller.revmob;
 		}
 

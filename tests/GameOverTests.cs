@@ -23,6 +23,7 @@ public class GameOverTests
 	public void DeathWithExtraLivesAsksToRetryAndTheEagleBringsTheGoatBack()
 	{
 		Fall((ExtraLives, 2));
+		Manager.ResetBannerOffset();
 		float camera = Camera.mainCamera.transform.position.y;
 		Assert.True(Driver.Until(() => GameObject.Find("RetriesLabel") != null));
 		Assert.True(Camera.mainCamera.transform.position.y < camera);
@@ -33,6 +34,8 @@ public class GameOverTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(Goat.IsDead);
 		Assert.True(Driver.Until(() => Goat.isAttached, 120));
+		Driver.Type("wait 1");
+		Assert.Equal(Goat.Y - Manager.BannerOffset, Camera.mainCamera.transform.position.y, 2);
 		Assert.Equal("Eagle", Goat.transform.parent.tag);
 		Assert.True(Driver.Until(() => !Goat.isAttached, 600));
 		Assert.False(GameOverShows());

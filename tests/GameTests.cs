@@ -48,6 +48,10 @@ public class GameTests
 		}, 300);
 		Assert.True(maxX > 100);
 		Assert.True(wrapped);
+		Driver.Start("game", "wait 60\ntilt -0.8\nwait 15");
+		float x = Goat.transform.position.x;
+		Driver.Type("wait 10");
+		Assert.InRange(x - Goat.transform.position.x, 40, 50);
 	}
 
 	[Fact]
@@ -103,6 +107,7 @@ public class GameTests
 		var camera = Camera.mainCamera.transform.position.y;
 		Assert.True(camera >= Goat.Y - Manager.BannerOffset - 10, "camera " + camera + " goat " + Goat.Y);
 		Assert.Equal(camera, GameObject.Find("BackgroundCamera").transform.position.y);
+		Assert.Null(GameObject.Find("BackgroundCamera_04"));
 		Assert.Null(GameObject.Find("Tutorial_Tilt_device"));
 		Assert.NotNull(GameObject.Find("ArrowGoHighTutorial"));
 		Assert.True(Driver.Until(() => score.MyScore >= 1000, 1200));

@@ -101,6 +101,7 @@ public class MenuTests
 		Assert.DoesNotContain("ad: fullscreen", Driver.Start("menu", "wait 2", (OpenedMenuFromScene, 1)));
 		Assert.DoesNotContain("ad: ", Driver.Start("menu", "wait 2", (NoAds, 1)));
 		Assert.Contains("ad: link opened", Driver.Start("menu", "wait 2\npress MoreGames"));
+		Assert.Contains("ad: link opened", Driver.Start("menu", "wait 2\npress MoreGames", (NoAds, 1)));
 	}
 
 	[Fact]
@@ -129,5 +130,8 @@ public class MenuTests
 		Driver.Type("wait 2");
 		Assert.Equal(1, Driver.Count<BG_Music>());
 		Assert.Same(music, GameObject.Find("BG_Music"));
+		Application.LoadLevel("game");
+		Driver.Type("wait 2");
+		Assert.Equal(0, Driver.Count<BG_Music>());
 	}
 }
