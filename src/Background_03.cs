@@ -23,10 +23,10 @@ public class Background_03 : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		manager = transform.FindChild("BackgroundSpriteManager").gameObject.GetComponent<SpriteManager>();
-		yOffeset = backgroundHeight/2;
 		for(int i = 0; i < 3; i++) {
 			GameObject bg = Instantiate(background, new Vector3(x, yOffeset, -1), Quaternion.identity) as GameObject;
 			backgroundHeight = bg.GetComponent<PackedSprite>().height;
+			yOffeset = backgroundHeight/2;
 			bg.transform.position = new Vector3(x, yOffeset+backgroundHeight*i, -1);
 			backgrounds.Add(bg);
 			packedSprites.Add(bg.GetComponent<PackedSprite>());

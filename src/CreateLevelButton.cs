@@ -101,7 +101,7 @@ public class CreateLevelButton : MonoBehaviour
 			}
 			
 			String filePath = Application.dataPath + "/Resources/SerializadedLevels/" + Application.loadedLevelName + ".bytes";
-			var file = File.OpenWrite(filePath);
+			var file = File.Create(filePath);
 			
 			var block = new Block(Application.loadedLevelName, topY, mementos);
 			

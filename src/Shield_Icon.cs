@@ -29,9 +29,9 @@ public class Shield_Icon : MonoBehaviour
                     child.SetActive(true);
                 }
                 box.GetComponent<BoxExplode>().Explode((float) direction, goat.ySpeed);
+                loader.Dispose(base.gameObject);
             }
             base.gameObject.SetActive(false);
-            loader.Dispose(base.gameObject);
         }
     }
 

@@ -79,7 +79,7 @@ public class Spider : MonoBehaviour, ICanDispose
 			//applying gravity effect to spiders
 			ySpeed += gravity * Time.deltaTime;
 			y += ySpeed * Time.deltaTime;
-			this.transform.position = new Vector3(this.transform.position.x, y, 0);
+			this.transform.position = new Vector3(this.transform.position.x, y, 20f);
 		}
     }
 
@@ -102,7 +102,7 @@ public class Spider : MonoBehaviour, ICanDispose
 	        {
 				if(!isDead)
 				{
-					audio.clip = this.fx_die[UnityEngine.Random.Range(0,1)];
+					audio.clip = this.fx_die[UnityEngine.Random.Range(0,this.fx_die.Length)];
        				audio.loop = false;
        				audio.Play();
 					isDead = true;

@@ -69,7 +69,7 @@ public class Vulture : MonoBehaviour, ICanDispose {
 			}
 			ySpeed += gravity * Time.deltaTime;
 			y += ySpeed * Time.deltaTime;
-			transform.position = new Vector3 (position.x, y, 0);
+			transform.position = new Vector3 (position.x, y, 20);
 		}
 	}
 
@@ -82,7 +82,7 @@ public class Vulture : MonoBehaviour, ICanDispose {
 				}
 			}else if(isPlayer){
 				if(!isDead){
-					Audio.clip = fx_die[Random.Range(0,1)];
+					Audio.clip = fx_die[Random.Range(0,fx_die.Length)];
 					Audio.loop = false;
 					Audio.Play();
 					isDead = true;
