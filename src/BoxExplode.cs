@@ -56,12 +56,12 @@ public class BoxExplode : MonoBehaviour {
 			this.ySpeed = new float[size];
 			this.xSpeed = new float[size];
 			rotations = new float[size];
-			for(int i = 0; i < size; i++) {
-				if(pieces[i] == null) {
-					pieces[i] = transform.FindChild("Piece_0"+(i+1));
-				}else {
-					pieces[i].gameObject.SetActive(true);
-				}
+		}
+		for(int i = 0; i < size; i++) {
+			if(pieces[i] == null) {
+				pieces[i] = transform.FindChild("Piece_0"+(i+1));
+			}else {
+				pieces[i].gameObject.SetActive(true);
 			}
 		}
 		counter = 0;
