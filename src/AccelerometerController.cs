@@ -74,9 +74,9 @@ public class AccelerometerController : MonoBehaviour {
 
 			float myPos = controlled.transform.position.x;
 			if (myPos > 0){
-				posX = -myPos+((SpriteRoot)sprite).width/5f;
+				posX = -myPos+sprite.width/5f;
 				}else if(controlled.transform.position.x < 0){
-					posX = -myPos-((SpriteRoot)sprite).width/5f;
+					posX = -myPos-sprite.width/5f;
 				};
 
 

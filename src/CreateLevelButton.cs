@@ -51,7 +51,7 @@ public class CreateLevelButton : MonoBehaviour
 					nome.StartsWith("TreeBase") ||
 					nome.StartsWith("Manager")) continue;
 				
-				var makeSerializable = ((GameObject)(objectEncontrado));
+				var makeSerializable = (GameObject)objectEncontrado;
 				var memento = new ElementMemento(nome);
 					
 				var x = makeSerializable.transform.position.x;

@@ -177,7 +177,7 @@ public class Goat : MonoBehaviour
 				var deltaY = 0f;
 				deltaY = (trgtCollider.bounds.max.y + myCollider.bounds.size.y / 2f) - y;
 				if (deltaY < 0) deltaY = 0;
-				ySpeed = (float)Math.Sqrt(Convert.ToDouble(-2 * gravity * (jump + deltaY)));
+				ySpeed = (float)Math.Sqrt(-2 * gravity * (jump + deltaY));
 				
 				NextLockTargetDistance = float.MaxValue;
 				goatActionType = GoatActionType.Default;

@@ -59,10 +59,10 @@ public class ProgStar : MonoBehaviour
         width = widthHeight.x;
         height = widthHeight.y;
 
-        float distance = progBar.transform.position.x - base.gameObject.transform.position.x;
-        Vector3 parentTransformPos = base.transform.parent.transform.position;
+        float distance = progBar.transform.position.x - gameObject.transform.position.x;
+        Vector3 parentTransformPos = transform.parent.transform.position;
         progBar.transform.position = new Vector3(parentTransformPos.x - width / 2 + 7, parentTransformPos.y + height / 2 - 56, progBar.transform.position.z);
-        base.transform.position = new Vector3(progBar.transform.position.x - distance, 0, progBar.transform.position.z);
+        transform.position = new Vector3(progBar.transform.position.x - distance, 0, progBar.transform.position.z);
 
         string scoreKey = PlayerPrefsKeys.Scores.ToString();
         if (PlayerPrefs.HasKey(scoreKey))
@@ -76,7 +76,7 @@ public class ProgStar : MonoBehaviour
         else
         {
             Destroy(progBar);
-            Destroy(base.gameObject);
+            Destroy(gameObject);
             Destroy(highScoreLabel);
         }
     }
@@ -95,7 +95,7 @@ public class ProgStar : MonoBehaviour
             {
                 float progress = ProgBarBottom + (progBarHeight * Mathf.Min(myScore, highScore) / highScore);
 
-                base.transform.position += new Vector3(0, progress - base.transform.position.y, 0);
+                transform.position += new Vector3(0, progress - transform.position.y, 0);
                 count = 0;
             }
         }
@@ -103,8 +103,8 @@ public class ProgStar : MonoBehaviour
         {
             if (xSpeed == 0)
             {
-                xSpeed = (base.transform.parent.position.x - transform.position.x) / starTime;
-                ySpeed = (base.transform.parent.position.y - transform.position.y) / starTime;
+                xSpeed = (transform.parent.position.x - transform.position.x) / starTime;
+                ySpeed = (transform.parent.position.y - transform.position.y) / starTime;
                 sizeSpeed = (1 - 0.09f) / starTime;
                 deltaTime = Time.deltaTime;
 
@@ -114,10 +114,10 @@ public class ProgStar : MonoBehaviour
                 transform.localScale = new Vector3(0.09f, 0.09f, 1);
             }
             else
-                if (base.transform.position.x + xSpeed * deltaTime >= base.transform.parent.position.x && !showHighScore)
+                if (transform.position.x + xSpeed * deltaTime >= transform.parent.position.x && !showHighScore)
                 {
                     audio.Play();
-                    base.transform.position = new Vector3(base.transform.parent.position.x, base.transform.parent.position.y, transform.position.z);
+                    transform.position = new Vector3(transform.parent.position.x, transform.parent.position.y, transform.position.z);
                     showHighScore = true;
                     newHighScoreEffects.SetActive(true);
                     newHighScoreLabel.SetActive(true);
@@ -126,7 +126,7 @@ public class ProgStar : MonoBehaviour
                 else
                     if (!showHighScore)
                     {
-                        base.transform.position = new Vector3(transform.position.x + xSpeed * deltaTime, transform.position.y + ySpeed * deltaTime, transform.position.z);
+                        transform.position = new Vector3(transform.position.x + xSpeed * deltaTime, transform.position.y + ySpeed * deltaTime, transform.position.z);
                         transform.localScale = new Vector3(transform.localScale.x + sizeSpeed * deltaTime, transform.localScale.x + sizeSpeed * deltaTime, 1);
                     }
 
@@ -148,12 +148,12 @@ public class ProgStar : MonoBehaviour
                     Vector3 outScreen = new Vector3(0, -1000, 0);
                     newHighScoreEffects.transform.position = outScreen;
                     newHighScoreLabel.transform.position = outScreen;
-                    base.transform.position = outScreen;
+                    transform.position = outScreen;
                     if (!audio.isPlaying)
                     {
                         Destroy(newHighScoreEffects);
                         Destroy(newHighScoreLabel);
-                        Destroy(base.gameObject);
+                        Destroy(gameObject);
                         Destroy(highScoreLabel);
                     }
                 }
@@ -164,7 +164,7 @@ public class ProgStar : MonoBehaviour
                 progBar.transform.position = new Vector3(progBar.transform.position.x + speed * deltaTime, progBar.transform.position.y, progBar.transform.position.z);
                 highScoreLabel.transform.position = new Vector3(highScoreLabel.transform.position.x + speed * deltaTime, highScoreLabel.transform.position.y, highScoreLabel.transform.position.z);
 
-                if (progBar.transform.position.x < base.transform.parent.transform.position.x - width / 2 - progBarWidth * 5)
+                if (progBar.transform.position.x < transform.parent.transform.position.x - width / 2 - progBarWidth * 5)
                 {
                     Destroy(progBar);
                     Destroy(highScoreLabel);

@@ -15,12 +15,12 @@ public class PurchaseDialog : MonoBehaviour
     {
         if (type == DialogTypeEnum.OK)
         {
-            base.transform.FindChild("Button_Yes").gameObject.SetActive(false);
-            base.transform.FindChild("Button_No").gameObject.SetActive(false);
+            transform.FindChild("Button_Yes").gameObject.SetActive(false);
+            transform.FindChild("Button_No").gameObject.SetActive(false);
         }
         else if (type == DialogTypeEnum.YESNO)
         {
-            base.transform.FindChild("Button_Ok").gameObject.SetActive(false);
+            transform.FindChild("Button_Ok").gameObject.SetActive(false);
         }
     }
 
@@ -32,9 +32,9 @@ public class PurchaseDialog : MonoBehaviour
     public void Show()
     {
         this.isShowingDialog = true;
-        for (int i = 0; i < base.transform.GetChildCount(); i++)
+        for (int i = 0; i < transform.GetChildCount(); i++)
         {
-            GameObject child = base.transform.GetChild(i).gameObject;
+            GameObject child = transform.GetChild(i).gameObject;
             child.SetActive(true);
         }
     }
@@ -42,16 +42,16 @@ public class PurchaseDialog : MonoBehaviour
     public void Hide()
     {
         this.isShowingDialog = false;
-        for (int i = 0; i < base.transform.GetChildCount(); i++)
+        for (int i = 0; i < transform.GetChildCount(); i++)
         {
-            GameObject child = base.transform.GetChild(i).gameObject;
+            GameObject child = transform.GetChild(i).gameObject;
             child.SetActive(false);
         }
     }
 
     public void SetMessage(string message)
     {
-        base.transform.FindChild("Message").GetComponent<SpriteText>().Text = message;
+        transform.FindChild("Message").GetComponent<SpriteText>().Text = message;
     }
 
     private void ButtonYes()

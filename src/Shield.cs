@@ -38,7 +38,7 @@ public class Shield : MonoBehaviour
                 if (Time.time > this.nextBlink)
                 {
                     this.show = !this.show;
-                    this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, (float) (this.show ? 0 : -1000));
+                    this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, this.show ? 0 : -1000);
                     this.nextBlink = Time.time + this.rateToBlinkSlowly;
                 }
             }
@@ -47,7 +47,7 @@ public class Shield : MonoBehaviour
                 if (Time.time > this.nextBlink)
                 {
                     this.show = !this.show;
-                    this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, (float) (this.show ? 0 : -1000));
+                    this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, this.show ? 0 : -1000);
                     this.nextBlink = Time.time + this.rateToBlinkFast;
                 }
             }

@@ -28,10 +28,10 @@ public class Shield_Icon : MonoBehaviour
                     GameObject child = box.transform.GetChild(i).gameObject;
                     child.SetActive(true);
                 }
-                box.GetComponent<BoxExplode>().Explode((float) direction, goat.ySpeed);
-                loader.Dispose(base.gameObject);
+                box.GetComponent<BoxExplode>().Explode(direction, goat.ySpeed);
+                loader.Dispose(gameObject);
             }
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
     }
 

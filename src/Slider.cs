@@ -99,7 +99,7 @@ public class Slider : MonoBehaviour
             float pc = width / originWidth;
             item.height = item.height * pc;
 
-            if(!(item).gameObject.name.StartsWith("Transparent"))
+            if(!item.gameObject.name.StartsWith("Transparent"))
             {
                 float incY = 0;
                 for (int j = 0; j < item.transform.GetChildCount(); j++)

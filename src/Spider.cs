@@ -11,7 +11,7 @@ public class Spider : MonoBehaviour, ICanDispose
     private PackedSprite sprite;
     private bool isDead = false;
 	private float ySpeed = 50f;
-	private float gravity = (float) -370;
+	private float gravity = -370;
 	private float y;
     private bool playAnimNextUpdate;
 
@@ -30,8 +30,8 @@ public class Spider : MonoBehaviour, ICanDispose
 
 	private void Start()
 	{
-		this.boxCollider = base.GetComponent<BoxCollider>();
-		this.sprite = base.GetComponent<PackedSprite>();
+		this.boxCollider = GetComponent<BoxCollider>();
+		this.sprite = GetComponent<PackedSprite>();
         this.sprite.PlayAnim("walk");
 	}
 
@@ -108,7 +108,7 @@ public class Spider : MonoBehaviour, ICanDispose
 					isDead = true;
 				}
 	            sprite.PlayAnim("bump");
-				ySpeed = (float) 50;
+				ySpeed = 50;
 				y = this.transform.position.y;
 				this.transform.position = new Vector3(this.transform.position.x, y, 20);
 				

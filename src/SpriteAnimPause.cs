@@ -6,7 +6,7 @@ public class SpriteAnimPause : MonoBehaviour
 
     private void Start()
     {
-        this.sprite = base.GetComponent<PackedSprite>();
+        this.sprite = GetComponent<PackedSprite>();
     }
 
     private void Update()

@@ -33,8 +33,8 @@ public class Vulture : MonoBehaviour, ICanDispose {
 	// Use this for initialization
 	void Start(){
 		Audio = audio;
-		boxCollider = (BoxCollider)GetComponent<BoxCollider>();
-		sprite = (PackedSprite)GetComponent<PackedSprite>();
+		boxCollider = GetComponent<BoxCollider>();
+		sprite = GetComponent<PackedSprite>();
 	}
 	
 	// Update is called once per frame
