@@ -174,8 +174,7 @@ public class Goat : MonoBehaviour
                 posX = lockedTarget.transform.position.x;
 				
 				var trgtCollider = lockedTarget.GetComponent<BoxCollider>();
-				var deltaY = 0f;
-				deltaY = (trgtCollider.bounds.max.y + myCollider.bounds.size.y / 2f) - y;
+				var deltaY = (trgtCollider.bounds.max.y + myCollider.bounds.size.y / 2f) - y;
 				if (deltaY < 0) deltaY = 0;
 				ySpeed = (float)Math.Sqrt(-2 * gravity * (jump + deltaY));
 				
@@ -278,8 +277,7 @@ public class Goat : MonoBehaviour
 	}
 	
 	void checkTouch() {
-		var touched = true;
-        if (!isAttached && goatActionType != GoatActionType.Dash && !IsDead && !JumpingByCannon && touched && Input.anyKeyDown) {
+        if (!isAttached && goatActionType != GoatActionType.Dash && !IsDead && !JumpingByCannon && Input.anyKeyDown) {
             DoDash();
         }
     }

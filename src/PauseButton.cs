@@ -245,8 +245,7 @@ public class PauseButton : MonoBehaviour {
     
 	// Update is called once per frame
 	void Update () {
-        var kCode = KeyCode.Escape;
-        if (Input.GetKeyDown(kCode))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             if (Manager.PurchaseDialog.isShowing())
             {

@@ -31,8 +31,7 @@ public class Shield : MonoBehaviour
     {
         if (this.startCountdown)
         {
-            float elapsed = Time.time - this.startTime;
-            this.seconds = elapsed;
+            this.seconds = Time.time - this.startTime;
             if (this.seconds > this.limitToBlinkSlowly && this.seconds < this.limitToBlinkFast)
             {
                 if (Time.time > this.nextBlink)

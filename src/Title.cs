@@ -176,10 +176,9 @@ public class Title : MonoBehaviour, IPurchaseDialogListener
 			}
 		}
 		
-		float timeStep = Time.deltaTime;
-		goatYSpeed += gravity * timeStep;
+		goatYSpeed += gravity * dt;
 		
-		goatY += goatYSpeed * timeStep;
+		goatY += goatYSpeed * dt;
 		
 		goat.transform.position = new Vector3 (goat.transform.position.x, goatY, 0);
 	}
