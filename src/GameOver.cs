@@ -189,7 +189,7 @@ public class GameOver : MonoBehaviour
 		PlayerPrefs.SetInt (PlayerPrefsKeys.HighScore.ToString (), highScore);
 		PlayerPrefs.SetString (PlayerPrefsKeys.PlayerName.ToString (), playerName);
 		PlayerPrefs.SetInt (PlayerPrefsKeys.FromStoreBackToGameOver.ToString (), 1);
-		PlayerPrefs.SetInt (PlayerPrefsKeys.GoToSubShop.ToString (), 1);
+		PlayerPrefs.SetInt (PlayerPrefsKeys.GoToSubShop.ToString (), (int)SubShopTypes.Coins);
 		PlayerPrefs.Save ();
 		Application.LoadLevel ("store");
 	}

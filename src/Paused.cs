@@ -89,7 +89,7 @@ public class WantExtraLifesListener : IPurchaseDialogListener
 {
     public void ConfirmPurchase()
     {
-        PlayerPrefs.SetInt(PlayerPrefsKeys.GoToSubShop.ToString(), 3);
+        PlayerPrefs.SetInt(PlayerPrefsKeys.GoToSubShop.ToString(), (int)SubShopTypes.ExtraLife);
         Time.timeScale = 1;
         Application.LoadLevel("store");
     }

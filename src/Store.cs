@@ -14,8 +14,8 @@ public class Store : MonoBehaviour
 	{
 		newSession = false;
 		
-		subShopTypes = (SubShopTypes)PlayerPrefs.GetInt (PlayerPrefsKeys.GoToSubShop.ToString (), 0);
-		PlayerPrefs.SetInt (PlayerPrefsKeys.GoToSubShop.ToString (), 0);
+		subShopTypes = (SubShopTypes)PlayerPrefs.GetInt (PlayerPrefsKeys.GoToSubShop.ToString (), (int)SubShopTypes.None);
+		PlayerPrefs.SetInt (PlayerPrefsKeys.GoToSubShop.ToString (), (int)SubShopTypes.None);
 		PlayerPrefs.Save ();
 	}
 	
