@@ -29,10 +29,10 @@ public class BoxExplode : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		mainCamera = GameObject.Find("Main Camera");
-		Vector3 upperCorner = Camera.mainCamera.ScreenToWorldPoint(new Vector3(0,0, 0));
-		Vector3 bottomCorner = Camera.mainCamera.ScreenToWorldPoint( 
+		Vector3 bottomLeft = Camera.mainCamera.ScreenToWorldPoint(new Vector3(0,0, 0));
+		Vector3 topRight = Camera.mainCamera.ScreenToWorldPoint( 
 		                                                            new Vector3(Screen.width, Screen.height, 0));
-		Vector3 targetSize = bottomCorner - upperCorner;
+		Vector3 targetSize = topRight - bottomLeft;
 		height = targetSize.y;
 		radius = height /2;
 		

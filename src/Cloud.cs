@@ -41,16 +41,16 @@ public class Cloud : MonoBehaviour, ICanDispose
 		if(!isExploded) {
 			var goat = Manager.Goat;
 
-			var ty = boxCollider.transform.position.y;
+			var colliderY = boxCollider.transform.position.y;
 			var pos = transform.position;
 
 			// A cloud below the character's feet while it falls is moved to z 0; once it is more
 			// than 10 units above the feet it goes to z 20.
-			if(ty < goat.Y - Manager.GoatHalfHeight && goat.ySpeed < 0) {
+			if(colliderY < goat.Y - Manager.GoatHalfHeight && goat.ySpeed < 0) {
 				if(pos.z != 0)
 					transform.position = new Vector3(pos.x, pos.y, 0);
 			}
-			else if(ty > goat.Y - Manager.GoatHalfHeight + 10 && pos.z != 20) {
+			else if(colliderY > goat.Y - Manager.GoatHalfHeight + 10 && pos.z != 20) {
 				transform.position = new Vector3(pos.x, pos.y, 20);
 			}
 		}

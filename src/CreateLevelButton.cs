@@ -28,7 +28,7 @@ public class CreateLevelButton : MonoBehaviour
 			
 			IList<IMemento> mementos = new List<IMemento>();
 			
-			SortedList<float, IMemento> mementos2 = new SortedList<float, IMemento>();
+			SortedList<float, IMemento> mementosByY = new SortedList<float, IMemento>();
 			
 			foreach (UnityEngine.Object objectEncontrado in objs)
 			{
@@ -51,14 +51,14 @@ public class CreateLevelButton : MonoBehaviour
 					nome.StartsWith("TreeBase") ||
 					nome.StartsWith("Manager")) continue;
 				
-				var makeSerializable = (GameObject)objectEncontrado;
+				var sceneObject = (GameObject)objectEncontrado;
 				var memento = new ElementMemento(nome);
 					
-				var x = makeSerializable.transform.position.x;
-				var y = makeSerializable.transform.position.y + groundY;
+				var x = sceneObject.transform.position.x;
+				var y = sceneObject.transform.position.y + groundY;
 	
 	
-				var movableEntity = makeSerializable.GetComponent<MovableEntity>();
+				var movableEntity = sceneObject.GetComponent<MovableEntity>();
 				
 				if (movableEntity != null)
 				{
@@ -83,12 +83,12 @@ public class CreateLevelButton : MonoBehaviour
 				
 				// force different
 				var offset = 0.0f;
-				while (mementos2.ContainsKey(y + offset))
+				while (mementosByY.ContainsKey(y + offset))
 				{
 					offset += 0.0001f;
 				}
 				
-				mementos2.Add(y + offset, memento);
+				mementosByY.Add(y + offset, memento);
 				
 				
 				topY = Math.Max(y, topY);
@@ -96,7 +96,7 @@ public class CreateLevelButton : MonoBehaviour
 				Debug.Log("Saving " + nome + " y = " + y);
 			}
 			
-			foreach (KeyValuePair<float, IMemento> pair in mementos2) {
+			foreach (KeyValuePair<float, IMemento> pair in mementosByY) {
 			        mementos.Add(pair.Value);
 			}
 			

@@ -173,16 +173,16 @@ public class PauseButton : MonoBehaviour {
         width = widthHeight.x;
         height = widthHeight.y;
         
-        var intersection = transform.parent.transform.position;
+        var parentPosition = transform.parent.transform.position;
         
         transform.position = new Vector3(
-            intersection.x + width / 2f - 10,
-            intersection.y + height / 2f - 8,
+            parentPosition.x + width / 2f - 10,
+            parentPosition.y + height / 2f - 8,
             transform.position.z);
         
         coinsLabel.transform.position = new Vector3(
             transform.position.x - 10, //xoffset
-            intersection.y + height / 2f,
+            parentPosition.y + height / 2f,
             transform.position.z);
         
         Debug.Log ("pausebt");

@@ -8,7 +8,7 @@ public class Score : MonoBehaviour
     private float groundReference;
     private int currentCoins = -1;
     private SpriteText scoreSpriteText;
-    private string tempText;
+    private string shownText;
     private int updateCounter;
     private Transform mainCameraTransform;
 
@@ -69,9 +69,9 @@ public class Score : MonoBehaviour
         }
 
         string text = (this.count < 100 ? 0 : this.count).ToString();
-        if (text != this.tempText)
+        if (text != this.shownText)
         {
-            this.tempText = text;
+            this.shownText = text;
 
             if (this.scoreSpriteText != null)
             {

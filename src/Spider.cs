@@ -47,9 +47,9 @@ public class Spider : MonoBehaviour, ICanDispose
 		if(!isDead)
 		{
 			Goat goat = Manager.Goat;
-            float num = goat.Y - Manager.GoatHalfHeight;
-			float num2 = this.boxCollider.bounds.max.y;
-			if ((goat.WillKillEnemies || (goat.ySpeed < 0f && num2 < num + 10f)))
+            float goatBottom = goat.Y - Manager.GoatHalfHeight;
+			float spiderTop = this.boxCollider.bounds.max.y;
+			if ((goat.WillKillEnemies || (goat.ySpeed < 0f && spiderTop < goatBottom + 10f)))
 			{
 				this.canDie = true;
 				if (position.z != 0f)
@@ -59,7 +59,7 @@ public class Spider : MonoBehaviour, ICanDispose
 				return;
 			}
 
-			if (num2 > num)
+			if (spiderTop > goatBottom)
 			{
 				this.canDie = false;
 				if (goat.IsShield && position.z != 20f)
@@ -87,9 +87,9 @@ public class Spider : MonoBehaviour, ICanDispose
 	{
 		if(!isDead)
 		{
-			bool goat = collision.gameObject.tag == "Player";
+			bool isPlayer = collision.gameObject.tag == "Player";
 
-	        if (!this.canDie && goat)
+	        if (!this.canDie && isPlayer)
 	        {
 	            if (!Manager.Goat.IsShield)
 	            {
@@ -98,7 +98,7 @@ public class Spider : MonoBehaviour, ICanDispose
 	            return;
 	        }
 	        
-			if (goat)
+			if (isPlayer)
 	        {
 				if(!isDead)
 				{
